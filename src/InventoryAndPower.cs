@@ -135,9 +135,8 @@ public class InventoryAndPower : MonoBehaviour
 
     void UpdateLife()
     {
-        // 33 wide per 100 life. maxLife is divided as an integer, so 250 draws 66 while a current
-        // 250 draws 82.5.
-        lifeMaxCount.rectTransform.sizeDelta = new Vector2((maxLife / 100) * 33f, 33.5f);
+        // 33 wide per 100 life, for the max bar as for the current one, so 250 draws 82.5 on both.
+        lifeMaxCount.rectTransform.sizeDelta = new Vector2((float)maxLife / 100 * 33.0f, 33.5f);
         lifeCount.rectTransform.sizeDelta = new Vector2((float)currentLife / 100 * 33.0f, 33.5f);
     }
     void UpdateMissile()
@@ -146,5 +145,6 @@ public class InventoryAndPower : MonoBehaviour
     }
     void UpdateGas()
     {
+        gasCount.rectTransform.sizeDelta = new Vector2(currentGas / 100 * 33.0f, 33.5f);
     }
 }

@@ -12,12 +12,13 @@ using Xunit;
 /// </summary>
 static class Play
 {
-    // From the title, enter; the level is built on the next frame and fades in with time stopped.
+    // From the title, enter; the level is built on the next frame and fades in with time stopped,
+    // then the player lands.
     public static void NewGame()
     {
         Scenes.Start();
         Frames(1, "Return");
-        Frames(12);
+        Frames(30);
     }
 
     public static void Frames(int count, params string[] held)

@@ -228,15 +228,17 @@ namespace UnityEngine
             }
         }
 
-        // A move into a solid collider that the body did not overlap before is undone; true then.
+        // A move into a solid collider that the body did not overlap before stops short of it, so a
+        // resting body stays in contact; true then.
         static bool Move(Rigidbody2D body, Vector2 step, List<Collider2D> colliders, HashSet<(Collider2D, Collider2D)> touching)
         {
-            if (step.x == 0 && step.y == 0)
+            float length = Mathf.Abs(step.x + step.y);
+            if (length == 0)
                 return false;
             Transform t = body.transform;
             Vector2 from = t.position;
             Vector2 to = from + step;
-            bool blocked = false;
+            float allowed = length;
             foreach (Collider2D mine in colliders)
             {
                 if (mine.gameObject != body.gameObject || mine.isTrigger)
@@ -247,13 +249,17 @@ namespace UnityEngine
                         && mine.Overlaps(to, other) && !mine.Overlaps(from, other))
                     {
                         touching.Add(Pair(mine, other));
-                        blocked = true;
+                        Vector2 apart = from - (Vector2)other.transform.position;
+                        float gap = step.x != 0
+                            ? Mathf.Abs(apart.x) - (mine.Size.x + other.Size.x) / 2
+                            : Mathf.Abs(apart.y) - (mine.Size.y + other.Size.y) / 2;
+                        allowed = Math.Min(allowed, Math.Max(0, gap - 0.001f));
                     }
                 }
             }
-            if (!blocked)
-                t.position = new Vector3(to.x, to.y, t.position.z);
-            return blocked;
+            Vector2 end = from + step * (allowed / length);
+            t.position = new Vector3(end.x, end.y, t.position.z);
+            return allowed < length;
         }
 
         public static RaycastHit2D Raycast(Vector2 origin, Vector2 direction, float distance, int layerMask)
