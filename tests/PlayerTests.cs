@@ -64,8 +64,9 @@ public class PlayerTests
         Play.Until(() => boss.Health == 0, 40);
         Assert.Single(Play.Clones("boss"));
 
-        // With the boss away, a shot flies out its lifetime.
-        Play.Frames(1, "Fire1");
+        // With the boss away, a shot from the ledge flies out its lifetime.
+        Play.Frames(30, "left");
+        Play.Frames(1, "right", "Fire1");
         Play.Frames(40);
         Assert.Single(Play.Clones("shot"));
         Play.Frames(10);
@@ -124,7 +125,7 @@ public class PlayerTests
         Play.NewGame();
         Play.Frames(1, "right", "Fire2");
         Rigidbody2D body = Play.Clones("missile").Single().GetComponent<Rigidbody2D>();
-        Play.Frames(10);
+        Play.Frames(5);
         Assert.Equal(new Vector2(20, 0), body.velocity);
         Play.Frames(15);
         Assert.NotEqual(new Vector2(20, 0), body.velocity);

@@ -37,13 +37,13 @@ public class ScreenAndLevelTests
         Assert.All(blocks, b => Assert.Equal(LayerMask.NameToLayer("decor"), b.layer));
         // The file's top row is highest: 14 rows of 16 px at 20 px a unit.
         Assert.Equal(10.4f, GameObject.Find("Block_0").transform.position.y, 3);
-        Assert.Equal(0f, GameObject.Find("Block_" + (32 * 14 - 1)).transform.position.y, 3);
+        Assert.Equal(0f, GameObject.Find("Block_" + (28 * 14 - 1)).transform.position.y, 3);
         Assert.Null(GameObject.Find("New Game Object"));
         Assert.Equal("level", PlayerPrefs.GetString("map"));
 
         Assert.Equal(new Vector2(1.6f, 1.6f), (Vector2)Play.Clones("crawler").Single().transform.position);
         Assert.Equal(new Vector2(14.4f, 9.6f), (Vector2)Play.Clones("screwer").Single().transform.position);
-        Assert.Equal(new Vector2(19.2f, 1.6f), (Vector2)Play.Clones("boss").Single().transform.position);
+        Assert.Equal(new Vector2(17.6f, 1.6f), (Vector2)Play.Clones("boss").Single().transform.position);
         GameObject zone = GameObject.Find("Teleport to level2 x : 16 y : 3.2");
         Assert.True(zone.GetComponent<BoxCollider2D>().isTrigger);
         Teleport teleport = zone.GetComponent<Teleport>();
@@ -60,8 +60,8 @@ public class ScreenAndLevelTests
         Play.Frames(1);
         Assert.Equal("level2", PlayerPrefs.GetString("map"));
         Assert.Empty(Play.Clones("crawler"));
-        Assert.NotNull(GameObject.Find("Block_32"));
-        Assert.Null(GameObject.Find("Block_33"));
+        Assert.NotNull(GameObject.Find("Block_28"));
+        Assert.Null(GameObject.Find("Block_29"));
         Teleport back = GameObject.Find("Teleport to level y : 3.2").GetComponent<Teleport>();
         Assert.Equal(0f, back.xtotp);
 
@@ -87,8 +87,8 @@ public class ScreenAndLevelTests
 
         // Short of the boss, which waits for 2 s.
         Play.Frames(40, "right");
-        Assert.True(Play.Player.transform.position.x > 24.8f - halfWidth);
-        Assert.Equal(24.8f - halfWidth, camera.transform.position.x, 3);
+        Assert.True(Play.Player.transform.position.x > 21.6f - halfWidth);
+        Assert.Equal(21.6f - halfWidth, camera.transform.position.x, 3);
         Play.Frames(80, "left");
         Assert.True(Play.Player.transform.position.x < halfWidth);
         Assert.Equal(halfWidth, camera.transform.position.x, 3);
