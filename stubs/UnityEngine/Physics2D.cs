@@ -149,17 +149,20 @@ namespace UnityEngine
 
         public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
         {
-            (int, int) key = (Math.Min(layer1, layer2), Math.Max(layer1, layer2));
             if (ignore)
-                s_ignored.Add(key);
+                s_ignored.Add(LayerPair(layer1, layer2));
             else
-                s_ignored.Remove(key);
+                s_ignored.Remove(LayerPair(layer1, layer2));
+        }
+
+        static (int, int) LayerPair(int a, int b)
+        {
+            return (Math.Min(a, b), Math.Max(a, b));
         }
 
         static bool Ignored(Collider2D a, Collider2D b)
         {
-            int la = a.gameObject.layer, lb = b.gameObject.layer;
-            return s_ignored.Contains((Math.Min(la, lb), Math.Max(la, lb)));
+            return s_ignored.Contains(LayerPair(a.gameObject.layer, b.gameObject.layer));
         }
 
         static (Collider2D, Collider2D) Pair(Collider2D a, Collider2D b)
