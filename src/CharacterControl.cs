@@ -53,6 +53,7 @@ public class CharacterControl : MonoBehaviour
         if (PlayerPrefs.HasKey("face"))
         {
             face = Vector2.right * PlayerPrefs.GetFloat("face");
+            transform.localScale = new Vector3(face.x, 1.0f, 1.0f);
         }
         m_sprite = GetComponent<SpriteRenderer>();
         canShield = m_inventory.canShield;

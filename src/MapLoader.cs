@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 /// <summary>
 /// Builds the level from a map file under Resources/Smap. The saved "map" preference picks the
@@ -117,10 +118,10 @@ public class MapLoader : MonoBehaviour {
                             Debug.Log("ok");
                             if (node.FirstChild.Name == "properties")
                             {
-                                propertiesList[tempCompteurTileset] = new Dictionary<string, string>();
+                                propertiesList[propertiesList.Count - 1] = new Dictionary<string, string>();
                                 foreach (XmlNode prop in node.FirstChild.ChildNodes)
                                 {
-                                    propertiesList[tempCompteurTileset][prop.Attributes["name"].Value] = prop.Attributes["value"].Value;
+                                    propertiesList[propertiesList.Count - 1][prop.Attributes["name"].Value] = prop.Attributes["value"].Value;
                                 }
                             }
                         }
@@ -201,15 +202,15 @@ public class MapLoader : MonoBehaviour {
                     Debug.Log(tileHeight);
                     // File y grows downward from the map top in pixels. With height 30, 16 px
                     // tiles, y 100 and pixelToUnit 20, world y is (480 - 100 - 16) / 20 = 18.2.
-                    Instantiate(crawlerPrefab, new Vector3(float.Parse(mapXmlNode.ChildNodes[i].Attributes["x"].Value) / pixelToUnit, (height * tileHeight - float.Parse(mapXmlNode.ChildNodes[i].Attributes["y"].Value) - tileHeight) / pixelToUnit, 0f), Quaternion.identity);
+                    Instantiate(crawlerPrefab, new Vector3(float.Parse(mapXmlNode.ChildNodes[i].Attributes["x"].Value, CultureInfo.InvariantCulture) / pixelToUnit, (height * tileHeight - float.Parse(mapXmlNode.ChildNodes[i].Attributes["y"].Value, CultureInfo.InvariantCulture) - tileHeight) / pixelToUnit, 0f), Quaternion.identity);
                 }
                 if (mapXmlNode.ChildNodes[i].Attributes["type"].Value == "screwer")
                 {
-                    Instantiate(screwerPrefab, new Vector3(float.Parse(mapXmlNode.ChildNodes[i].Attributes["x"].Value) / pixelToUnit, (height * tileHeight - float.Parse(mapXmlNode.ChildNodes[i].Attributes["y"].Value) - tileHeight) / pixelToUnit, 0f), Quaternion.identity);
+                    Instantiate(screwerPrefab, new Vector3(float.Parse(mapXmlNode.ChildNodes[i].Attributes["x"].Value, CultureInfo.InvariantCulture) / pixelToUnit, (height * tileHeight - float.Parse(mapXmlNode.ChildNodes[i].Attributes["y"].Value, CultureInfo.InvariantCulture) - tileHeight) / pixelToUnit, 0f), Quaternion.identity);
                 }
                 if (mapXmlNode.ChildNodes[i].Attributes["type"].Value == "boss")
                 {
-                    Instantiate(bossPrefab, new Vector3(float.Parse(mapXmlNode.ChildNodes[i].Attributes["x"].Value) / pixelToUnit, (height * tileHeight - float.Parse(mapXmlNode.ChildNodes[i].Attributes["y"].Value) - tileHeight) / pixelToUnit, 0f), Quaternion.identity);
+                    Instantiate(bossPrefab, new Vector3(float.Parse(mapXmlNode.ChildNodes[i].Attributes["x"].Value, CultureInfo.InvariantCulture) / pixelToUnit, (height * tileHeight - float.Parse(mapXmlNode.ChildNodes[i].Attributes["y"].Value, CultureInfo.InvariantCulture) - tileHeight) / pixelToUnit, 0f), Quaternion.identity);
                 }
                 
                 if (mapXmlNode.ChildNodes[i].Attributes["type"].Value == "teleport")
@@ -217,7 +218,7 @@ public class MapLoader : MonoBehaviour {
                     GameObject tp = new GameObject();
                     // x is offset by a quarter of the zone width, and y sits at the vertical
                     // middle of the zone.
-                    tp.transform.position = new Vector3(float.Parse(mapXmlNode.ChildNodes[i].Attributes["x"].Value) / pixelToUnit + float.Parse(mapXmlNode.ChildNodes[i].Attributes["width"].Value) / pixelToUnit / 4, (height * tileHeight - float.Parse(mapXmlNode.ChildNodes[i].Attributes["y"].Value)) / pixelToUnit - float.Parse(mapXmlNode.ChildNodes[i].Attributes["height"].Value) / 2 / pixelToUnit, 0f);
+                    tp.transform.position = new Vector3(float.Parse(mapXmlNode.ChildNodes[i].Attributes["x"].Value, CultureInfo.InvariantCulture) / pixelToUnit + float.Parse(mapXmlNode.ChildNodes[i].Attributes["width"].Value, CultureInfo.InvariantCulture) / pixelToUnit / 4, (height * tileHeight - float.Parse(mapXmlNode.ChildNodes[i].Attributes["y"].Value, CultureInfo.InvariantCulture)) / pixelToUnit - float.Parse(mapXmlNode.ChildNodes[i].Attributes["height"].Value, CultureInfo.InvariantCulture) / 2 / pixelToUnit, 0f);
                     float xtotp = 0;
                     float ytotp = 0;
                     // Assumes the first child of a teleport object is its properties list.
@@ -239,7 +240,7 @@ public class MapLoader : MonoBehaviour {
                     tp.name = "Teleport to " + mapXmlNode.ChildNodes[i].Attributes["name"].Value;
                     tp.name += xtotp == 0 ? "" : " x : " + xtotp;
                     tp.name += ytotp == 0 ? "" : " y : " + ytotp;
-                    tp.AddComponent<BoxCollider2D>().size = new Vector2( float.Parse(mapXmlNode.ChildNodes[i].Attributes["width"].Value) / pixelToUnit, float.Parse(mapXmlNode.ChildNodes[i].Attributes["height"].Value) / pixelToUnit);
+                    tp.AddComponent<BoxCollider2D>().size = new Vector2( float.Parse(mapXmlNode.ChildNodes[i].Attributes["width"].Value, CultureInfo.InvariantCulture) / pixelToUnit, float.Parse(mapXmlNode.ChildNodes[i].Attributes["height"].Value, CultureInfo.InvariantCulture) / pixelToUnit);
                     tp.GetComponent<BoxCollider2D>().isTrigger = true;
                     // The object's name is the map to load.
                     tp.AddComponent<Teleport>().mapname = mapXmlNode.ChildNodes[i].Attributes["name"].Value;

@@ -36,7 +36,7 @@ public class ScrewerAI : MonoBehaviour
             // Decor and player share the ray, so it drops only when the player is nearer than the
             // floor.
             RaycastHit2D ground = Physics2D.Raycast(transform.position, Vector2.down, Mathf.Infinity, LayerMask.GetMask("decor", "player"));
-            if (ground.collider.gameObject.GetComponent<CharacterControl>())
+            if (ground.collider != null && ground.collider.gameObject.GetComponent<CharacterControl>())
             {
                 toThePlayer = true;
                 m_anim.speed = 2f;

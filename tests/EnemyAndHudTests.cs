@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -26,6 +28,14 @@ public class EnemyAndHudTests
         Play.One<Boss>("boss").stateCD = 60;
         GameObject screwer = Play.Clones("screwer")[0];
         Rigidbody2D body = screwer.GetComponent<Rigidbody2D>();
+        // Over the void past the wall, nothing lies below: it waits without an error.
+        TextWriter error = Console.Error, log = new StringWriter();
+        Console.SetError(log);
+        Play.Place(screwer, -5, 9.6f);
+        Play.Frames(2);
+        Console.SetError(error);
+        Assert.DoesNotContain("Exception", log.ToString());
+        Play.Place(screwer, 14.4f, 9.6f);
         Play.Frames(20, "right");
         Assert.Equal(0f, body.gravityScale);
         Play.Until(() => body.gravityScale == 5, 30, "right");

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -52,7 +53,7 @@ public class ScreenAndLevelTests
     }
 
     [Fact]
-    public void MapRules_SavedMapWinsUnlessReset_EmptyCellMakesNoBlock_TeleportPropertyAtZeroStaysZero()
+    public void MapRules_SavedMapWinsUnlessReset_EmptyCellMakesNoBlock_TeleportPropertyAtZeroStaysZero_FractionsReadInAnyCulture()
     {
         Scenes.Start();
         Play.Frames(1, "Return");
@@ -72,6 +73,19 @@ public class ScreenAndLevelTests
         Play.Frames(1);
         Assert.Equal("level", PlayerPrefs.GetString("map"));
         Assert.Single(Play.Clones("crawler"));
+
+        // A fractional position reads the same where the decimal separator is a comma.
+        string dir = Path.Combine(AppContext.BaseDirectory, "Resources", "Smap");
+        File.WriteAllText(Path.Combine(dir, "fraction.tmx"), File.ReadAllText(Path.Combine(dir, "level.tmx")).Replace("x=\"32\"", "x=\"32.5\""));
+        CultureInfo culture = CultureInfo.CurrentCulture, comma = (CultureInfo)CultureInfo.InvariantCulture.Clone();
+        comma.NumberFormat.NumberDecimalSeparator = ",";
+        CultureInfo.CurrentCulture = comma;
+        Scenes.Start();
+        Play.Frames(1, "Return");
+        PlayerPrefs.SetString("map", "fraction");
+        Play.Frames(1);
+        CultureInfo.CurrentCulture = culture;
+        Assert.Equal(1.625f, Play.Clones("crawler").Single().transform.position.x);
     }
 
     [Fact]
