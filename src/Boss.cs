@@ -43,30 +43,30 @@ public class Boss : MonoBehaviour
     public void Change()
     {
         cutscene.transform.GetChild(0).gameObject.SetActive(false);
-        InventoryAndPower show = GameObject.Find("Canvas").GetComponent<InventoryAndPower>();
+        InventoryAndPower inventory = GameObject.Find("Canvas").GetComponent<InventoryAndPower>();
         // For example, 300 becomes 200, while 150 stays 150.
-        if (show.maxLife >= 200)
-            show.maxLife -= 100;
-        show.CurrentLife = show.maxLife;
-        show.maxMissile -= 125;
-        if (show.maxMissile <= 0)
-            show.maxMissile = 0;
-        show.CurrentMissile = show.maxMissile;
+        if (inventory.maxLife >= 200)
+            inventory.maxLife -= 100;
+        inventory.CurrentLife = inventory.maxLife;
+        inventory.maxMissile -= 125;
+        if (inventory.maxMissile <= 0)
+            inventory.maxMissile = 0;
+        inventory.CurrentMissile = inventory.maxMissile;
         // Only one power is removed per defeat, in the order seek, shield, charge. The message is
         // stored under "loss".
-        if (show.canSeek)
+        if (inventory.canSeek)
         {
-            show.canSeek = false;
+            inventory.canSeek = false;
             PlayerPrefs.SetString("loss", "You have lost the missile seeker power");
         }
-        else if (show.canShield)
+        else if (inventory.canShield)
         {
-            show.canShield = false;
+            inventory.canShield = false;
             PlayerPrefs.SetString("loss", "You have lost the shield power");
         }
-        else if (show.canCharge)
+        else if (inventory.canCharge)
         {
-            show.canCharge = false;
+            inventory.canCharge = false;
             PlayerPrefs.SetString("loss", "You have lost the charge power");
         }
         // mapname must be set before ChangeMap. The next map is the stored map name with "2"

@@ -24,10 +24,10 @@ public class Missile : Projectile
         if (seek == null && canSeek)
         {
             // A zero direction makes the cast a plain overlap test at the current position.
-            RaycastHit2D missile = Physics2D.CircleCast(transform.position, 5, Vector2.zero, 1, LayerMask.GetMask("bad"));
-            if (missile.collider != null)
+            RaycastHit2D hit = Physics2D.CircleCast(transform.position, 5, Vector2.zero, 1, LayerMask.GetMask("bad"));
+            if (hit.collider != null)
             {
-                seek = missile.collider.gameObject;
+                seek = hit.collider.gameObject;
             }
             else return;
         }
