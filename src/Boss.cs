@@ -73,7 +73,7 @@ public class Boss : MonoBehaviour
         // appended.
         Teleport teleportation = gameObject.AddComponent<Teleport>();
         teleportation.mapname = PlayerPrefs.GetString("map") + "2";
-        teleportation.ChangeMap(player.gameObject);
+        teleportation.ChangeMap(player);
     }
 
     // Update is called once per frame
@@ -154,8 +154,7 @@ public class Boss : MonoBehaviour
                 if (m_rigid.velocity.y <= 0f)
                 {
 
-                    RaycastHit2D floor;
-                    floor = Physics2D.Raycast(transform.position, Vector2.down, 0.8f, LayerMask.GetMask("decor"));
+                    RaycastHit2D floor = Physics2D.Raycast(transform.position, Vector2.down, 0.8f, LayerMask.GetMask("decor"));
                     if (floor.collider != null)
                     {
                         stateCD = 0f;

@@ -42,12 +42,10 @@ public class CameraFollow : MonoBehaviour
         float camHeight = m_camera.orthographicSize;
         float camWidth = camHeight * Screen.width / Screen.height;
 
-        float tempMaxX = maxX;
-        float tempMaxY = maxY;
         minX = camWidth;
-        maxX = tempMaxX - camWidth;
+        maxX -= camWidth;
         minY = camHeight;
-        maxY = tempMaxY - camHeight;
+        maxY -= camHeight;
     }
     /// <summary>
     /// Clamps after Update has snapped the camera onto the follower.

@@ -10,8 +10,7 @@ public class CrawlerAI : MonoBehaviour
     // Use this for initialization
     void Start()
     {
-        CircleCollider2D temp = gameObject.GetComponent<CircleCollider2D>();
-        crawlerRadius = temp.radius;
+        crawlerRadius = GetComponent<CircleCollider2D>().radius;
         m_rigid = GetComponent<Rigidbody2D>();
     }
 

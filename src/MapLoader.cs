@@ -166,7 +166,7 @@ public class MapLoader : MonoBehaviour {
                 //On zgarde si le block est null
                 if (_gidMap[_i].Attributes["gid"].Value != "0")
                 {
-                    GameObject tempObj = (GameObject)GameObject.Instantiate(tileset[int.Parse(_gidMap[_i].Attributes["gid"].Value) - 1]);
+                    GameObject tempObj = GameObject.Instantiate(tileset[int.Parse(_gidMap[_i].Attributes["gid"].Value) - 1]);
                     // Flips rows, because row 0 of the file is the top. With width 10 and 50
                     // cells, index 0 lands on y row 4.
                     tempObj.transform.position = new Vector3((_i % width)* tileWidth/pixelToUnit, ((_gidMap.Count - 1 - _i) / width)* tileHeight /pixelToUnit, 0);
@@ -178,7 +178,6 @@ public class MapLoader : MonoBehaviour {
                     // composite.
                     tempObj.GetComponent<BoxCollider2D>().usedByComposite = true;
                     tempObj.layer = LayerMask.NameToLayer("decor");
-                    tempObj.transform.parent = transform;
                 }
                 _i++;
             }

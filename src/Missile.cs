@@ -39,7 +39,7 @@ public class Missile : Projectile
             {
                 transform.localScale = new Vector3(-transform.localScale.x, transform.localScale.y, transform.localScale.z);
             }
-            Vector2 dir = (Vector2)(seek.transform.position - transform.position).normalized;
+            Vector2 dir = (seek.transform.position - transform.position).normalized;
             float angle = Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg;
             transform.rotation = Quaternion.AngleAxis(angle, Vector3.forward);
             m_rigid.velocity = dir * speed;

@@ -25,8 +25,7 @@ public class Projectile : MonoBehaviour
 
         // Only the overlap count is used, not the filled colliders.
         Collider2D[] hits = new Collider2D[1000];
-        ContactFilter2D filter;
-        filter = new ContactFilter2D();
+        ContactFilter2D filter = new ContactFilter2D();
         filter.layerMask = LayerMask.GetMask("decor");
         if (m_coll.OverlapCollider(filter, hits) > 0)
         {
